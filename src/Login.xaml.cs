@@ -182,6 +182,9 @@ namespace BelmeNo
                     }
                     else
                     {
+                        // An open response holds one of the two connections allowed to the
+                        // service, so without this the third refused sign-in would time out.
+                        response.Close();
                        System.Windows.MessageBox.Show("A valid user id and password are required");
                         txtUserName.Focus();
                         return;
@@ -289,9 +292,7 @@ namespace BelmeNo
 
             if (this.radDB3.IsChecked == true)
             {
-                // This writes "TestQA", while the constructor only checks "QATest", so after a
-                // restart none of the radio buttons starts checked.
-                confCollection["DBEnvironment"].Value = "TestQA";
+                confCollection["DBEnvironment"].Value = "QATest";
                 confCollection["APIUrl"].Value = confCollection["APIUrl_Test"].Value;
                 confCollection["PatientAttributionListURL"].Value = confCollection["PatientAttributionListURL_Test"].Value;
                 confCollection["ReferralURL"].Value = confCollection["ReferralURL_Test"].Value;

@@ -1,3 +1,4 @@
+using log4net;
 using System;
 using System.Text.RegularExpressions;
 
@@ -28,8 +29,12 @@ namespace BelmeNo
             return phoneNum;
         }
 
+        /// <summary>
+        /// Writes to App's logger, whose appender App adds: the daily file in Logs.
+        /// </summary>
         public static void WriteLog(string message)
         {
+            LogManager.GetLogger(typeof(MelbeVelHelper).Assembly, "BelmeNo.App").Error(message);
         }
     }
 }

@@ -1,4 +1,3 @@
-using MelbeVel.Util;
 using BelmeNo.Views;
 using System.Windows;
 using System.Windows.Controls;

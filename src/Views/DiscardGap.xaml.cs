@@ -1,4 +1,3 @@
-using BelmeNo.CommonControls;
 using BelmeNo.Helpers;
 using BelmeNo.Models;
 using Newtonsoft.Json;

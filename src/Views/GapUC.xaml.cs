@@ -92,9 +92,7 @@ namespace BelmeNo.Views
         {
             // Gaps are laid out three per row, so the row count is the gap count divided by 3,
             // rounded up. For example, 7 gaps give Ceiling(7/3) = 3 rows, with a single button in
-            // the last row. No RowDefinitions or ColumnDefinitions are added, so the Grid.SetRow
-            // and Grid.SetColumn values only take effect if the grid defines rows and columns
-            // elsewhere.
+            // the last row. The grid's three columns and its rows are defined in GapUC.xaml.
             int totalGaps = careGaps.Count;
             decimal totalColumns = Math.Ceiling(Convert.ToDecimal(totalGaps) / 3);
 
@@ -353,8 +351,7 @@ namespace BelmeNo.Views
                                 {
                                     // The specialty is preselected in the filter control before
                                     // EnableSubmitButton is checked, so that the check sees the
-                                    // gap's specialty. If the check fails, no search starts and
-                                    // the busy loader is left running.
+                                    // gap's specialty. If the check fails, no search starts.
                                     providerLocator.ddlSpecialty.SelectedValue = specialtyId;
 
                                     if (providerLocator.EnableSubmitButton())
@@ -365,7 +362,11 @@ namespace BelmeNo.Views
 
                                         // The measure id is passed as null for a new search. Only
                                         // Revise Selection passes the gap's measure id.
-                                        InitiateSearch(specialtyId, button.Content.ToString(), button.Name.Split('_')[1].ToString(), null, revGapId.Text, prevSrchId.Text, contractMessage.Text);
+                                        InitiateSearch(_parentWindow, busyLoader, specialtyId, button.Content.ToString(), button.Name.Split('_')[1].ToString(), null, revGapId.Text, prevSrchId.Text, contractMessage.Text);
+                                    }
+                                    else if (busyLoader != null)
+                                    {
+                                        busyLoader.Stop();
                                     }
                                 }
                             }
@@ -382,7 +383,7 @@ namespace BelmeNo.Views
         /// <param name="name"></param>
         /// <param name="patientId"></param>
         /// <param name="measureId"></param>
-        private void InitiateSearch(string specialtyId, string name, string patientId, string measureID, string revGapId, string previousSearchId, string contractMessage)
+        internal static void InitiateSearch(Window parentWindow, BusyLoaderHelper busyLoader, string specialtyId, string name, string patientId, string measureID, string revGapId, string previousSearchId, string contractMessage)
         {
             try
             {
@@ -390,11 +391,9 @@ namespace BelmeNo.Views
                 // The search reads its criteria from controls owned by the parent window, looked
                 // up by name. A name lookup that returns null and is then dereferenced throws into
                 // the catch below, which stops the busy loader.
-                _parentWindow = Window.GetWindow(this);
-
-                if (_parentWindow != null)
+                if (parentWindow != null)
                 {
-                    ContentPresenter searchFilterWindow = (ContentPresenter)_parentWindow.FindName("SearchFilterWindow");
+                    ContentPresenter searchFilterWindow = (ContentPresenter)parentWindow.FindName("SearchFilterWindow");
 
                     if (searchFilterWindow != null)
                     {
@@ -451,14 +450,14 @@ namespace BelmeNo.Views
                                 searchParameters.PayerName = providerLocator.ddlPayer.SelectedIndex > -1 ? providerLocator.ddlPayer.Text : string.Empty;
                             }
 
-                            TextBox patientLname = (TextBox)_parentWindow.FindName("txtPatientLastName");
-                            TextBox patientFname = (TextBox)_parentWindow.FindName("txtPatientFirstName");
-                            TextBox patientDOB = (TextBox)_parentWindow.FindName("txtPatientDOB");
-                            TextBox patientPhone = (TextBox)_parentWindow.FindName("txtPhone");
-                            TextBox patientZipCode = (TextBox)_parentWindow.FindName("txtZipcode");
-                            TextBox patientRadius = (TextBox)_parentWindow.FindName("txtRadius");
-                            TextBlock patientIdHidden = (TextBlock)_parentWindow.FindName("txtPatientId");
-                            ComboBox referringProvider = (ComboBox)_parentWindow.FindName("ddlReferringProvider");
+                            TextBox patientLname = (TextBox)parentWindow.FindName("txtPatientLastName");
+                            TextBox patientFname = (TextBox)parentWindow.FindName("txtPatientFirstName");
+                            TextBox patientDOB = (TextBox)parentWindow.FindName("txtPatientDOB");
+                            TextBox patientPhone = (TextBox)parentWindow.FindName("txtPhone");
+                            TextBox patientZipCode = (TextBox)parentWindow.FindName("txtZipcode");
+                            TextBox patientRadius = (TextBox)parentWindow.FindName("txtRadius");
+                            TextBlock patientIdHidden = (TextBlock)parentWindow.FindName("txtPatientId");
+                            ComboBox referringProvider = (ComboBox)parentWindow.FindName("ddlReferringProvider");
 
                             searchParameters.PatientFirstName = patientFname != null && !string.IsNullOrEmpty(patientFname.Text.Trim()) ? patientFname.Text.Trim() : string.Empty;
                             searchParameters.PatientLastName = !string.IsNullOrEmpty(patientLname.Text.Trim()) ? patientLname.Text.Trim() : string.Empty;
@@ -478,7 +477,7 @@ namespace BelmeNo.Views
                             // Relaod the saved user search names
                             providerLocator.LoadSavedUserSearchNames();
 
-                            ContentPresenter searchResultsWindow = (ContentPresenter)_parentWindow.FindName("SearchResultsWindow");
+                            ContentPresenter searchResultsWindow = (ContentPresenter)parentWindow.FindName("SearchResultsWindow");
                             // The busy loader is handed to the results view. On the success path
                             // this method does not stop it, so the results view is left to stop
                             // it.
@@ -489,15 +488,15 @@ namespace BelmeNo.Views
                             searchResultsWindow.Content = searchResultsListWide;
                             searchResultsWindow.Visibility = System.Windows.Visibility.Visible;
 
-                            Button resetButton = (Button)_parentWindow.FindName("btnReset");
-                            Button searchButton = (Button)_parentWindow.FindName("btnSearch");
+                            Button resetButton = (Button)parentWindow.FindName("btnReset");
+                            Button searchButton = (Button)parentWindow.FindName("btnSearch");
 
                             if (resetButton != null)
                                 resetButton.IsEnabled = false;
                             if (searchButton != null)
                                 searchButton.IsEnabled = false;
 
-                            TextBlock gapName = (TextBlock)_parentWindow.FindName("txtGapName");
+                            TextBlock gapName = (TextBlock)parentWindow.FindName("txtGapName");
 
                             if (gapName != null)
                             {
@@ -510,14 +509,14 @@ namespace BelmeNo.Views
                                 patientIdHidden.Text = patientId;
                             }
 
-                            TextBlock hdn_RevGapId = (TextBlock)_parentWindow.FindName("hdn_RevGapId");
+                            TextBlock hdn_RevGapId = (TextBlock)parentWindow.FindName("hdn_RevGapId");
 
                             if (hdn_RevGapId != null)
                             {
                                 hdn_RevGapId.Text = revGapId;
                             }
 
-                            TextBlock hdn_PreviousSearchHistoryId = (TextBlock)_parentWindow.FindName("hdn_PreviousSearchHistoryId");
+                            TextBlock hdn_PreviousSearchHistoryId = (TextBlock)parentWindow.FindName("hdn_PreviousSearchHistoryId");
 
                             // The earlier search id is written only when it is non-empty, so a
                             // blank value never overwrites one already held by the window.
@@ -528,7 +527,7 @@ namespace BelmeNo.Views
 
                             if (!string.IsNullOrEmpty(contractMessage))
                             {
-                                TextBox tbUserNotification = (TextBox)_parentWindow.FindName("tbUserNotification");
+                                TextBox tbUserNotification = (TextBox)parentWindow.FindName("tbUserNotification");
 
                                 if (tbUserNotification != null)
                                 {
@@ -557,7 +556,7 @@ namespace BelmeNo.Views
         /// </summary>
         /// <param name="s"></param>
         /// <returns></returns>
-        private string BuildSaveUserSearchName(SearchParameters s)
+        private static string BuildSaveUserSearchName(SearchParameters s)
         {
             string searchName = string.Empty;
 
@@ -686,7 +685,7 @@ namespace BelmeNo.Views
 
                         // Referral searches and Revise Selection share InitiateSearch. They differ
                         // only in whether the measure id is passed.
-                        this.InitiateSearch(tbSpecId.Text, tbGapName.Text, patientId, null, tbRevGapId.Text, tbPrevSearchId.Text, tbContractMessage.Text);
+                        InitiateSearch(_parentWindow, busyLoader, tbSpecId.Text, tbGapName.Text, patientId, null, tbRevGapId.Text, tbPrevSearchId.Text, tbContractMessage.Text);
                         break;
 
                     case "Acknowledge Care Gap":
@@ -694,7 +693,7 @@ namespace BelmeNo.Views
                         break;
 
                     case "Revise Selection":
-                        this.InitiateSearch(tbSpecId.Text, tbGapName.Text, patientId, tbGapId.Text, tbRevGapId.Text, tbPrevSearchId.Text, tbContractMessage.Text);
+                        InitiateSearch(_parentWindow, busyLoader, tbSpecId.Text, tbGapName.Text, patientId, tbGapId.Text, tbRevGapId.Text, tbPrevSearchId.Text, tbContractMessage.Text);
                         break;
 
                     case "Completed at our office – no referral required":

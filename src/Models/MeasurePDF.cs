@@ -1,0 +1,7 @@
+namespace BelmeNo.Models
+{
+    public class MeasurePDF
+    {
+        public byte[] FileContent { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BelmeNo.Models
+{
+    public enum UserType
+    {
+        P2_Admin = 1
+    }
+}
