@@ -182,8 +182,8 @@ namespace BelmeNo
                     }
                     else
                     {
-                        // An open response holds one of the two connections allowed to the
-                        // service, so without this the third refused sign-in would time out.
+                        // An open response holds one of the two connections .NET allows per
+                        // host, so without this the third refused sign-in would time out.
                         response.Close();
                        System.Windows.MessageBox.Show("A valid user id and password are required");
                         txtUserName.Focus();
