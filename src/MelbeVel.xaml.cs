@@ -97,6 +97,13 @@ namespace BelmeNo
             txtGapName.Visibility = Visibility.Collapsed;
             _locator.btnClearProviderFilter.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
             SearchResultsWindow.Content = null;
+            // Last, since the fields' change handlers above write the notice and enable buttons.
+            SearchFilterWindow.Visibility = Visibility.Collapsed;
+            btnRefineSearch.Visibility = Visibility.Collapsed;
+            tb_GapHelpText.Visibility = Visibility.Collapsed;
+            btnPrintGrid.IsEnabled = false;
+            btnShowHideFilter.IsEnabled = false;
+            tbUserNotification.Text = string.Empty;
         }
 
         private void btnShowHideFilter_Click(object sender, RoutedEventArgs e)

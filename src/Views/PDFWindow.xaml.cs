@@ -32,7 +32,7 @@ namespace BelmeNo.Views
         protected void ShowPDF(string route)
         {
             PdfViewer pdfViewer = new PdfViewer();
-            pdfViewer.IsToolBarVisible = false;
+            pdfViewer.IsToolBarVisible = true;
             windowsFormHost.Child = pdfViewer;
             try
             {
