@@ -97,7 +97,7 @@ namespace BelmeNo
             txtGapName.Visibility = Visibility.Collapsed;
             _locator.btnClearProviderFilter.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
             SearchResultsWindow.Content = null;
-            // Last, since the fields' change handlers above write the notice and enable buttons.
+            // Last, since clearing the fields above runs EnableSubmitButton, which writes the notice.
             SearchFilterWindow.Visibility = Visibility.Collapsed;
             btnRefineSearch.Visibility = Visibility.Collapsed;
             tb_GapHelpText.Visibility = Visibility.Collapsed;
