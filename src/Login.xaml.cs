@@ -136,6 +136,10 @@ namespace BelmeNo
                                 userSessionId = JsonConvert.DeserializeObject<string>(readStream.ReadToEnd());
                             }
                         }
+                        else
+                        {
+                            response.Close();
+                        }
 
                         // The auto-referral preference is saved only after a response has passed
                         // the length check, so a rejected sign-in never changes the stored
@@ -151,15 +155,22 @@ namespace BelmeNo
                         // UseAutoReferral value.
                         ConfigurationManager.RefreshSection(config.AppSettings.SectionInformation.Name);
 
-                        BelmeNo.Models.CurrentUser.UserDetails = GetUserDetails(userSessionId);
+                        // A user that cannot be loaded ends the sign-in here, before the main
+                        // window needs it, and leaves the signed-in user as it was.
+                        BelmeNo.Models.User userDetails = GetUserDetails(userSessionId);
+                        if (userDetails == null)
+                        {
+                            System.Windows.MessageBox.Show("The user's details could not be loaded.");
+                            txtUserName.Focus();
+                            return;
+                        }
+                        BelmeNo.Models.CurrentUser.UserDetails = userDetails;
                         BelmeNo.Models.CurrentUser.UserName = txtUserName.Text;
 
                         MelbeVel mainForm = new MelbeVel();
                         mainForm.Show();
 
-                        // This line needs a non-null user with a Roles dictionary. GetUserDetails
-                        // returns null on a non-OK status, and that throws here after the main
-                        // window is already shown.
+                        // This line needs the user's Roles dictionary.
                         bool isAdmin = BelmeNo.Models.CurrentUser.UserDetails.Roles.ContainsKey(Convert.ToInt32(BelmeNo.Models.UserType.P2_Admin));
                         if (!isAdmin)
                             mainForm.btnChangePractice.Visibility = Visibility.Hidden;
@@ -222,7 +233,7 @@ namespace BelmeNo
                 StreamReader readerGetUser = null;
 
                 // if there is no character set specified, use the default
-                if (null == responseGetUser.CharacterSet)
+                if (string.IsNullOrEmpty(responseGetUser.CharacterSet))
                     readerGetUser = new StreamReader(receiveStream);
                 else
                     readerGetUser = new StreamReader(receiveStream, System.Text.Encoding.GetEncoding(responseGetUser.CharacterSet));
@@ -234,6 +245,10 @@ namespace BelmeNo
                 responseGetUser.Close();
                 readerGetUser.Close();
                 user = JsonConvert.DeserializeObject<BelmeNo.Models.User>(resultGetUser);
+            }
+            else
+            {
+                responseGetUser.Close();
             }
 
             return user;

@@ -180,7 +180,7 @@ namespace BelmeNo
                 StreamReader streamReader = null;
 
                 // Without a reported charset, the reader falls back to its default encoding.
-                if (pointResponse.CharacterSet == null)
+                if (string.IsNullOrEmpty(pointResponse.CharacterSet))
                     streamReader = new StreamReader(responseStream);
                 else
                     streamReader = new StreamReader(responseStream,
@@ -192,6 +192,10 @@ namespace BelmeNo
                 streamReader.Close();
 
                 pairKeyValue = JsonConvert.DeserializeObject<KeyValue>(x);
+            }
+            else
+            {
+                pointResponse.Close();
             }
 
             return pairKeyValue;

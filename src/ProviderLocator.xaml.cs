@@ -43,9 +43,10 @@ namespace BelmeNo
         {
             this.ddlSavedSearch.Items.Clear();
             // On an OK response this call also replaces CMUser.SavedSearches, the list that
-            // LoadSavedUserSearchParameters searches by name.
+            // LoadSavedUserSearchParameters searches by name; otherwise it returns null and the
+            // list stays empty.
             List<SearchParameters> searchList = GetSavedUserSearchesFromDB();
-            if (searchList.Count > 0)
+            if (searchList != null && searchList.Count > 0)
             {
                 // The blank first entry is added only when at least one search exists. It lets
                 // index 0 mean "no saved search"; with no searches the list stays empty.
@@ -73,6 +74,9 @@ namespace BelmeNo
                 this._parentWindow = Window.GetWindow(this);
                 if (matchingSearchesFromDB != null)
                 {
+                    // The provider filters are cleared first, so a field this search leaves empty
+                    // does not keep the value of the search loaded before it.
+                    btnClearProviderFilter_Click(this, null);
                     if (!string.IsNullOrEmpty(matchingSearchesFromDB.Gender))
                     {
                         // Gender is set through Text, which must match one of the "F"/"M" items
@@ -139,9 +143,10 @@ namespace BelmeNo
             string payload = JsonConvert.SerializeObject(userName);
             List<SearchParameters> savedSearchesFromDB = null;
             RequestHelper req = new RequestHelper();
+            System.Net.HttpWebResponse res = null;
             try
             {
-                System.Net.HttpWebResponse res = req.GetResponseFromPostRequest(apiEndpoint, payload);
+                res = req.GetResponseFromPostRequest(apiEndpoint, payload);
 
                 if (res.StatusCode == System.Net.HttpStatusCode.OK)
                 {
@@ -149,7 +154,7 @@ namespace BelmeNo
                     System.IO.StreamReader tempReader = null;
                     // Uses the charset the response declares. Without one, StreamReader decodes as
                     // UTF-8 and detects a byte order mark.
-                    if (res.CharacterSet == null)
+                    if (string.IsNullOrEmpty(res.CharacterSet))
                         tempReader = new System.IO.StreamReader(rtnStream);
                     else
                         tempReader = new System.IO.StreamReader(rtnStream, System.Text.Encoding.GetEncoding(res.CharacterSet));
@@ -166,6 +171,14 @@ namespace BelmeNo
             catch (Exception ex)
             {
                 throw ex;
+            }
+            finally
+            {
+                // Closing again is harmless, so this also releases a non-OK answer and a failed read.
+                if (res != null)
+                {
+                    res.Close();
+                }
             }
             return savedSearchesFromDB;
         }

@@ -36,17 +36,18 @@ namespace BelmeNo.Views
         private MeasurePDF GetAcknowledgePDF(string measureId)
         {
             MeasurePDF measurePDF = new MeasurePDF();
+            System.Net.HttpWebResponse response = null;
             try
             {
                 RequestHelper requestHelper = new RequestHelper();
-                var response = requestHelper.GetResponseFromPostRequestTypeGet(string.Format("api/PA/GetPDF?measureId={0}&type=ACK&payerLookupId=", measureId), null);
+                response = requestHelper.GetResponseFromPostRequestTypeGet(string.Format("api/PA/GetPDF?measureId={0}&type=ACK&payerLookupId=", measureId), null);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var objStream = response.GetResponseStream();
                     StreamReader objReader = null;
                     // A missing charset falls back to StreamReader's UTF-8 default. An
                     // unrecognised name throws and is logged.
-                    if (response.CharacterSet == null)
+                    if (string.IsNullOrEmpty(response.CharacterSet))
                         objReader = new StreamReader(objStream);
                     else
                         objReader = new StreamReader(objStream, Encoding.GetEncoding(response.CharacterSet));
@@ -61,6 +62,14 @@ namespace BelmeNo.Views
             catch (Exception ex)
             {
                 MelbeVelHelper.WriteLog(ex.StackTrace);
+            }
+            finally
+            {
+                // Closing again is harmless, so this also releases a non-OK answer and a failed read.
+                if (response != null)
+                {
+                    response.Close();
+                }
             }
             return measurePDF;
         }

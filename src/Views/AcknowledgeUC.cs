@@ -36,19 +36,20 @@ namespace BelmeNo.Views
         private MeasurePDF GetAcknowledgePDF(string measureId)
         {
             MeasurePDF measurePDF = new MeasurePDF();
+            System.Net.HttpWebResponse response = null;
             try
             {
                 RequestHelper requestHelper = new RequestHelper();
                 // measureId is inserted as-is into the query string. payerLookupId is sent with no
                 // value.
-                var response = requestHelper.GetResponseFromPostRequestTypeGet(string.Format("api/PA/GetPDF?measureId={0}&type=ACK&payerLookupId=",measureId), null);
+                response = requestHelper.GetResponseFromPostRequestTypeGet(string.Format("api/PA/GetPDF?measureId={0}&type=ACK&payerLookupId=",measureId), null);
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                     var objStream = response.GetResponseStream();
                     StreamReader objReader = null;
                     // With no charset header, StreamReader's default of UTF-8 with BOM detection
                     // applies. An unknown charset name makes GetEncoding throw into the catch.
-                    if (response.CharacterSet == null)
+                    if (string.IsNullOrEmpty(response.CharacterSet))
                         objReader = new StreamReader(objStream);
                     else
                         objReader = new StreamReader(objStream, System.Text.Encoding.GetEncoding(response.CharacterSet));
@@ -62,6 +63,14 @@ namespace BelmeNo.Views
             catch (Exception ex)
             {
                 MelbeVelHelper.WriteLog("Error occurred while getting Acknowledge PDF." + ex.StackTrace);
+            }
+            finally
+            {
+                // Closing again is harmless, so this also releases a non-OK answer and a failed read.
+                if (response != null)
+                {
+                    response.Close();
+                }
             }
             return measurePDF;
         }

@@ -63,7 +63,8 @@ namespace BelmeNo.Views
             }
             catch (Exception ex)
             {
-                MelbeVelHelper.WriteLog(ex.StackTrace);
+                MelbeVelHelper.WriteLog("Error occurred while acknowledging the gap. " + ex.Message + ex.StackTrace);
+                System.Windows.MessageBox.Show("The acknowledgement could not be completed.");
             } 
         }
     }

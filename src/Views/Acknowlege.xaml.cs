@@ -55,9 +55,10 @@ namespace BelmeNo.Views
                     searchResultsWindow.Content = gapUC;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MelbeVelHelper.WriteLog("Error occurred while acknowledging the gap. " + ex.Message + ex.StackTrace);
+                System.Windows.MessageBox.Show("The acknowledgement could not be completed.");
             }
         }
         /// <summary>

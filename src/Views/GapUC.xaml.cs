@@ -52,18 +52,19 @@ namespace BelmeNo.Views
         private List<PatientCareGap> GetPatientGaps(int patientId)
         {
             List<PatientCareGap> careGaps = new List<PatientCareGap>();
+            HttpWebResponse response = null;
 
             try
             {
                 RequestHelper requestHelper = new RequestHelper();
-                HttpWebResponse response = requestHelper.GetResponseFromPostRequestTypeGet("api/PA/GetCareGapsByPatient?patientId=" + patientId.ToString(), null);
+                response = requestHelper.GetResponseFromPostRequestTypeGet("api/PA/GetCareGapsByPatient?patientId=" + patientId.ToString(), null);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     Stream receiveStream = response.GetResponseStream();
                     StreamReader readStream = null;
 
-                    if (response.CharacterSet == null)
+                    if (string.IsNullOrEmpty(response.CharacterSet))
                         readStream = new StreamReader(receiveStream);
                     else
                         readStream = new StreamReader(receiveStream, Encoding.GetEncoding(response.CharacterSet));
@@ -78,6 +79,14 @@ namespace BelmeNo.Views
             catch (Exception ex)
             {
                 MelbeVelHelper.WriteLog("Error occurred while getting patient gaps." + ex.StackTrace);
+            }
+            finally
+            {
+                // Closing again is harmless, so this also releases a non-OK answer and a failed read.
+                if (response != null)
+                {
+                    response.Close();
+                }
             }
 
             return careGaps;
@@ -769,6 +778,8 @@ namespace BelmeNo.Views
         /// <param name="patientId"></param>
         private void ChangeStatus(string revGapId, string patientId)
         {
+            HttpWebResponse response = null;
+
             try
             {
                 CloseGapDocument closeGapDocument = new CloseGapDocument();
@@ -780,7 +791,7 @@ namespace BelmeNo.Views
                 string json = JsonConvert.SerializeObject(closeGapDocument);
 
                 RequestHelper requestHelper = new RequestHelper();
-                HttpWebResponse response = requestHelper.GetResponseFromPostRequest("api/PA/SaveGapDocuments", json);
+                response = requestHelper.GetResponseFromPostRequest("api/PA/SaveGapDocuments", json);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
@@ -799,6 +810,12 @@ namespace BelmeNo.Views
             }
             finally
             {
+                // Nothing reads the body, so the answer is released here on every path.
+                if (response != null)
+                {
+                    response.Close();
+                }
+
                 if (busyLoader != null)
                 {
                     busyLoader.Stop();

@@ -43,18 +43,19 @@ namespace BelmeNo.Views
             List<Patient> patientSearchDetails = new List<Patient>();
 
             string inputJson = JsonConvert.SerializeObject(searchParam);            
+            HttpWebResponse response = null;
             
             try
             {
                 RequestHelper requestHelper = new RequestHelper();
-                HttpWebResponse response = requestHelper.GetResponseFromPostRequest("api/PA/GetPatients",inputJson);
+                response = requestHelper.GetResponseFromPostRequest("api/PA/GetPatients",inputJson);
 
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     Stream _responseStream = response.GetResponseStream();
                     StreamReader _streamReader = null;
                     // Without a declared character set the reader's default encoding is used.
-                    if (response.CharacterSet == null)
+                    if (string.IsNullOrEmpty(response.CharacterSet))
                         _streamReader = new StreamReader(_responseStream);
                     else
                         _streamReader = new StreamReader(_responseStream, System.Text.Encoding.GetEncoding(response.CharacterSet));
@@ -73,6 +74,14 @@ namespace BelmeNo.Views
             catch (Exception ex)
             {
                 MelbeVelHelper.WriteLog(ex.StackTrace);
+            }
+            finally
+            {
+                // Closing again is harmless, so this also releases a non-OK answer and a failed read.
+                if (response != null)
+                {
+                    response.Close();
+                }
             }
         }
 
