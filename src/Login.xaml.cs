@@ -179,7 +179,7 @@ namespace BelmeNo
                         // then this window. FirstTime stops the second Close below.
                         if (this.Owner != null)
                         {
-                            ((Window)(this.Owner)).Close();
+                            this.Owner.Close();
                             
                             FirstTime = false;
                             this.Close();

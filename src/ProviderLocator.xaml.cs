@@ -503,12 +503,12 @@ namespace BelmeNo
 
         /// <summary>
         /// Each input change recomputes both host buttons, so btnSearch and btnReset must exist on
-        /// the host window. The cast requires the host window to be a MelbeVel.
+        /// the host window.
         /// </summary>
         private void txtLastname_TextChanged(object sender, TextChangedEventArgs e)
         {
             
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnSearch = (Button)_parentWindow.FindName("btnSearch");
             btnSearch.IsEnabled = this.EnableSubmitButton();
 
@@ -553,14 +553,14 @@ namespace BelmeNo
             // plain strings, so SelectedValue is the name itself, and null converts to "", which
             // loads nothing.
             LoadSavedUserSearchParameters(Convert.ToString(ddlSavedSearch.SelectedValue));
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnReset = (Button)_parentWindow.FindName("btnReset");
             btnReset.IsEnabled = this.EnableClearButton();
         }
 
         private void txtFirstname_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnSearch = (Button)_parentWindow.FindName("btnSearch");
             btnSearch.IsEnabled = this.EnableSubmitButton();
 
@@ -580,7 +580,7 @@ namespace BelmeNo
 
         private void txtDiagnosis_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnSearch = (Button)_parentWindow.FindName("btnSearch");
             btnSearch.IsEnabled = this.EnableSubmitButton();
 
@@ -590,13 +590,13 @@ namespace BelmeNo
 
         private void txtPracticeName_TextChanged(object sender, TextChangedEventArgs e)
         {
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnReset = (Button)_parentWindow.FindName("btnReset");
             btnReset.IsEnabled = this.EnableClearButton();
         }
         private void ddlGender_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnSearch = (Button)_parentWindow.FindName("btnSearch");
             btnSearch.IsEnabled = this.EnableSubmitButton();
 
@@ -606,7 +606,7 @@ namespace BelmeNo
 
         private void ddlPayer_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            _parentWindow = (MelbeVel)Window.GetWindow(this);
+            _parentWindow = Window.GetWindow(this);
             Button btnSearch = (Button)_parentWindow.FindName("btnSearch");
             btnSearch.IsEnabled = this.EnableSubmitButton();
 

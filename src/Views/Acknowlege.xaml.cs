@@ -45,7 +45,7 @@ namespace BelmeNo.Views
                 {
                     // Owner is read before Close. If it was never set, it is null and FindName
                     // throws inside the try.
-                    Window ownerWindow = (Window)this.Owner;
+                    Window ownerWindow = this.Owner;
                     this.Close();
                     ContentPresenter searchResultsWindow = (ContentPresenter)ownerWindow.FindName("SearchResultsWindow");
                     // The hidden TextBlock still holds the patient id after Close, so reading it

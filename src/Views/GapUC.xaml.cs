@@ -336,7 +336,7 @@ namespace BelmeNo.Views
                         busyLoader.Start();
                     }
 
-                    string specialtyId = button.Name.Split('_')[3].ToString();
+                    string specialtyId = button.Name.Split('_')[3];
 
                     // A specialty segment of "0" routes the click to the acknowledgement view,
                     // matching the menu rule that a specialty of 0 means an acknowledge gap.
@@ -371,7 +371,7 @@ namespace BelmeNo.Views
 
                                         // The measure id is passed as null for a new search. Only
                                         // Revise Selection passes the gap's measure id.
-                                        InitiateSearch(_parentWindow, busyLoader, specialtyId, button.Content.ToString(), button.Name.Split('_')[1].ToString(), null, revGapId.Text, prevSrchId.Text, contractMessage.Text);
+                                        InitiateSearch(_parentWindow, busyLoader, specialtyId, button.Content.ToString(), button.Name.Split('_')[1], null, revGapId.Text, prevSrchId.Text, contractMessage.Text);
                                     }
                                     else if (busyLoader != null)
                                     {

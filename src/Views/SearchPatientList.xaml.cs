@@ -109,7 +109,7 @@ namespace BelmeNo.Views
         {
             var cell = (DataGridCell)sender;
             var current = (DataGridCellInfo)patientsGrid.SelectedCells.FirstOrDefault();
-            var row = (DataGridRow)DataGridRow.GetRowContainingElement(cell);
+            var row = DataGridRow.GetRowContainingElement(cell);
             var patient = (Patient)row.Item;
             // Parent fields are looked up by name; each one is optional and skipped when absent.
             _parentWindow = Window.GetWindow(this);
