@@ -128,10 +128,7 @@ namespace BelmeNo
                         // to GetUserDetails.
                         if (response.StatusCode == HttpStatusCode.OK)
                         {
-                            var s = response.GetResponseStream();
-                            System.Text.Encoding encode = System.Text.Encoding.ASCII;
-
-                            using (StreamReader readStream = new StreamReader(response.GetResponseStream(), encode))
+                            using (StreamReader readStream = new StreamReader(response.GetResponseStream(), System.Text.Encoding.ASCII))
                             {
                                 userSessionId = JsonConvert.DeserializeObject<string>(readStream.ReadToEnd());
                             }
@@ -278,8 +275,6 @@ namespace BelmeNo
             Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
 
             var confCollection = config.AppSettings.Settings;
-
-            string currDBSetting = System.Configuration.ConfigurationManager.AppSettings["DBEnvironment"].ToString();
 
             if (this.radDB1.IsChecked == true)
             {

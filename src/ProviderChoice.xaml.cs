@@ -72,8 +72,6 @@ namespace BelmeNo
                 // results and points reload.
                 _busyLoader = new BusyLoaderHelper(mWindow.Left, mWindow.Top, mWindow.Width, mWindow.Height);
                 _busyLoader.Start();
-                ContentPresenter cpLocator = (ContentPresenter)mWindow.FindName("SearchFilterWindow");
-                ProviderLocator locator = cpLocator.Content as ProviderLocator;
                 // The filter toggle is disabled because the filter panel is collapsed and cleared
                 // below.
                 Button btn = (Button)mWindow.FindName("btnShowHideFilter");

@@ -53,8 +53,7 @@ namespace BelmeNo
                 this.ddlSavedSearch.Items.Add("");
                 foreach (var search in searchList)
                 {
-                    string s = search.SearchName;
-                    this.ddlSavedSearch.Items.Add(s);
+                    this.ddlSavedSearch.Items.Add(search.SearchName);
                 }
             }
         }

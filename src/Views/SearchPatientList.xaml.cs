@@ -108,7 +108,6 @@ namespace BelmeNo.Views
         private void DataGridCell_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             var cell = (DataGridCell)sender;
-            var current = (DataGridCellInfo)patientsGrid.SelectedCells.FirstOrDefault();
             var row = DataGridRow.GetRowContainingElement(cell);
             var patient = (Patient)row.Item;
             // Parent fields are looked up by name; each one is optional and skipped when absent.
@@ -133,8 +132,7 @@ namespace BelmeNo.Views
                 var txtPhone = (TextBox)_parentWindow.FindName("txtPhone");
                 if (txtPhone != null)
                 {
-                    var PhoneNumber = MelbeVelHelper.FormatPhoneNumber(patient.CellPhone);
-                    txtPhone.Text = PhoneNumber;                    
+                    txtPhone.Text = MelbeVelHelper.FormatPhoneNumber(patient.CellPhone);
                 }
                 var txtZipcode = (TextBox)_parentWindow.FindName("txtZipcode");
                 if (txtZipcode != null)
