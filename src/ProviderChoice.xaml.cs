@@ -184,12 +184,12 @@ namespace BelmeNo
                     streamReader = new StreamReader(responseStream,
                         Encoding.GetEncoding(pointResponse.CharacterSet));
 
-                string x = streamReader.ReadToEnd();
+                string pointsJson = streamReader.ReadToEnd();
 
                 pointResponse.Close();
                 streamReader.Close();
 
-                pairKeyValue = JsonConvert.DeserializeObject<KeyValue>(x);
+                pairKeyValue = JsonConvert.DeserializeObject<KeyValue>(pointsJson);
             }
             else
             {

@@ -66,65 +66,65 @@ namespace BelmeNo
             {
                 // Searches the list cached by GetSavedUserSearchesFromDB. With duplicate names
                 // Find returns the first one, and with no match no field changes.
-                var matchingSearchesFromDB = CMUser.SavedSearches
+                var matchingSearch = CMUser.SavedSearches
                 .Find(x => x.SearchName == searchName);
                 // Zip code and radius live on the host window rather than this control, so they
                 // are looked up by name there.
                 this._parentWindow = Window.GetWindow(this);
-                if (matchingSearchesFromDB != null)
+                if (matchingSearch != null)
                 {
                     // The provider filters are cleared first, so a field this search leaves empty
                     // does not keep the value of the search loaded before it.
                     btnClearProviderFilter_Click(this, null);
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.Gender))
+                    if (!string.IsNullOrEmpty(matchingSearch.Gender))
                     {
                         // Gender is set through Text, which must match one of the "F"/"M" items
                         // added in PopulateUISearchCritera.
-                        this.ddlGender.Text = matchingSearchesFromDB.Gender;
+                        this.ddlGender.Text = matchingSearch.Gender;
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.PayerID))
+                    if (!string.IsNullOrEmpty(matchingSearch.PayerID))
                     {
                         // The payer drop-down's SelectedValuePath is the integer ID, so the stored
                         // string is parsed; a non-numeric value throws FormatException.
-                        this.ddlPayer.SelectedValue = int.Parse(matchingSearchesFromDB.PayerID);
+                        this.ddlPayer.SelectedValue = int.Parse(matchingSearch.PayerID);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.Speciality))
+                    if (!string.IsNullOrEmpty(matchingSearch.Speciality))
                     {
-                        this.ddlSpecialty.SelectedValue = matchingSearchesFromDB.Speciality;
+                        this.ddlSpecialty.SelectedValue = matchingSearch.Speciality;
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.LastName))
+                    if (!string.IsNullOrEmpty(matchingSearch.LastName))
                     {
                         // Every "%" is stripped before display, so a stored "Smi%" shows as "Smi".
                         // The same applies to the other text fields below.
-                        txtLastname.Text = matchingSearchesFromDB.LastName.Replace("%",string.Empty);
+                        txtLastname.Text = matchingSearch.LastName.Replace("%",string.Empty);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.FirstName))
+                    if (!string.IsNullOrEmpty(matchingSearch.FirstName))
                     {
-                        this.txtFirstname.Text = matchingSearchesFromDB.FirstName.Replace("%", string.Empty);
+                        this.txtFirstname.Text = matchingSearch.FirstName.Replace("%", string.Empty);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.NPI))
+                    if (!string.IsNullOrEmpty(matchingSearch.NPI))
                     {
-                        this.txtNPI.Text = matchingSearchesFromDB.NPI.Replace("%", string.Empty);
+                        this.txtNPI.Text = matchingSearch.NPI.Replace("%", string.Empty);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.Diagnosis))
+                    if (!string.IsNullOrEmpty(matchingSearch.Diagnosis))
                     {
-                        this.txtDiagnosis.Text = matchingSearchesFromDB.Diagnosis.Replace("%", string.Empty);
+                        this.txtDiagnosis.Text = matchingSearch.Diagnosis.Replace("%", string.Empty);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.PracticeName))
+                    if (!string.IsNullOrEmpty(matchingSearch.PracticeName))
                     {
-                        this.txtPracticeName.Text =matchingSearchesFromDB.PracticeName.Replace("%", string.Empty);
+                        this.txtPracticeName.Text =matchingSearch.PracticeName.Replace("%", string.Empty);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.Zipcode))
+                    if (!string.IsNullOrEmpty(matchingSearch.Zipcode))
                     {
                         // The host window must define a TextBox named txtZipcode for this cast to
                         // yield a usable box.
                         TextBox tbZipCode = (TextBox)_parentWindow.FindName("txtZipcode");
-                        tbZipCode.Text = matchingSearchesFromDB.Zipcode.Replace("%", string.Empty);
+                        tbZipCode.Text = matchingSearch.Zipcode.Replace("%", string.Empty);
                     }
-                    if (!string.IsNullOrEmpty(matchingSearchesFromDB.Radius))
+                    if (!string.IsNullOrEmpty(matchingSearch.Radius))
                     {
                         TextBox tbRadius = (TextBox)_parentWindow.FindName("txtRadius");
-                        tbRadius.Text = matchingSearchesFromDB.Radius.Replace("%", string.Empty);
+                        tbRadius.Text = matchingSearch.Radius.Replace("%", string.Empty);
                     }
                 }
             }

@@ -103,14 +103,14 @@ namespace BelmeNo.Views
             // rounded up. For example, 7 gaps give Ceiling(7/3) = 3 rows, with a single button in
             // the last row. The grid's three columns and its rows are defined in GapUC.xaml.
             int totalGaps = careGaps.Count;
-            decimal totalColumns = Math.Ceiling(Convert.ToDecimal(totalGaps) / 3);
+            decimal totalRows = Math.Ceiling(Convert.ToDecimal(totalGaps) / 3);
 
             int count = 0;
 
             // The row loop is bounded by a decimal, so a row is only entered while row is below
             // the rounded-up count. The inner break ends the last, partial row once every gap has
             // a button.
-            for (int row = 0; row < totalColumns; row++)
+            for (int row = 0; row < totalRows; row++)
             {
                 for (int col = 0; col < 3; col++)
                 {
