@@ -281,25 +281,25 @@ namespace BelmeNo.Views
                     // RegisterName puts each hidden TextBlock in the grid's name scope so that
                     // FindName can resolve it later. Registering the same name twice throws, so
                     // the index suffix must be unique within one control.
-                    this.gridGapButton.RegisterName(tbGapName.Name, tbGapName); ;
+                    this.gridGapButton.RegisterName(tbGapName.Name, tbGapName);
                     this.gridGapButton.Children.Add(tbGapName);
 
-                    this.gridGapButton.RegisterName(tbSpecId.Name, tbSpecId); ;
+                    this.gridGapButton.RegisterName(tbSpecId.Name, tbSpecId);
                     this.gridGapButton.Children.Add(tbSpecId);
 
-                    this.gridGapButton.RegisterName(tbGapId.Name, tbGapId); ;
+                    this.gridGapButton.RegisterName(tbGapId.Name, tbGapId);
                     this.gridGapButton.Children.Add(tbGapId);
 
-                    this.gridGapButton.RegisterName(tbRevGapId.Name, tbRevGapId); ;
+                    this.gridGapButton.RegisterName(tbRevGapId.Name, tbRevGapId);
                     this.gridGapButton.Children.Add(tbRevGapId);
 
-                    this.gridGapButton.RegisterName(tbPLId.Name, tbPLId); ;
+                    this.gridGapButton.RegisterName(tbPLId.Name, tbPLId);
                     this.gridGapButton.Children.Add(tbPLId);
 
-                    this.gridGapButton.RegisterName(tbPrevSearchId.Name, tbPrevSearchId); ;
+                    this.gridGapButton.RegisterName(tbPrevSearchId.Name, tbPrevSearchId);
                     this.gridGapButton.Children.Add(tbPrevSearchId);
 
-                    this.gridGapButton.RegisterName(tbContractMessage.Name, tbContractMessage); ;
+                    this.gridGapButton.RegisterName(tbContractMessage.Name, tbContractMessage);
                     this.gridGapButton.Children.Add(tbContractMessage);
 
                     this.gridGapButton.Children.Add(btn);
@@ -483,7 +483,7 @@ namespace BelmeNo.Views
                             // in, because it is made from those values.
                             searchParameters.SearchName = BuildSaveUserSearchName(searchParameters);
 
-                            // Relaod the saved user search names
+                            // Reload the saved user search names
                             providerLocator.LoadSavedUserSearchNames();
 
                             ContentPresenter searchResultsWindow = (ContentPresenter)parentWindow.FindName("SearchResultsWindow");
@@ -716,7 +716,7 @@ namespace BelmeNo.Views
         }
 
         /// <summary>
-        /// Load Acknowedgement PDF window
+        /// Load Acknowledgement PDF window
         /// </summary>
         /// <param name="measureId"></param>
         /// <param name="revGapId"></param>
